@@ -60,7 +60,7 @@ namespace QualaTec
             m_appWatcher = new ApplicationEvents();
 
             rb = new ResultBuffer();
-            rb.Add(new TypedValue((int)5005, "_bgcuiterm"));
+            rb.Add(new TypedValue((int)5005, "_LorbeZaTerm"));
             acedCmd(rb.UnmanagedObject);
         }
 

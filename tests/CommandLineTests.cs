@@ -12,8 +12,8 @@ public class CommandLineTests
     public CommandLineTests()
     {
         Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, "brinerexmenu.cuix"), "");
-        File.WriteAllText(Path.Combine(folder, "acad.cuix"), "<CustomizationSection><PartialCuiFile>" + folder + "/brinerexmenu.cuix</PartialCuiFile>"
+        File.WriteAllText(Path.Combine(folder, "BrineRexMenu.cuix"), "");
+        File.WriteAllText(Path.Combine(folder, "acad.cuix"), "<CustomizationSection><PartialCuiFile>" + folder + "/BrineRexMenu.cuix</PartialCuiFile>"
             + "<Workspace Name='AutoCAD Classic' /><Workspace Name='Drafting' /><DoubleClickAction Name='Block' DxfName='BLOCKREF' /></CustomizationSection>");
         Application.SetSystemVariable("MENUNAME", folder + "/acad");
         Application.SetSystemVariable("WSCURRENT", "");
@@ -42,26 +42,26 @@ public class CommandLineTests
     {
         Application.Command("LorbeZaLoad");
         Assert.False(Application.Command("QUIT"));
-        Assert.DoesNotContain("brinerexmenu", Cuix());
+        Assert.DoesNotContain("BrineRexMenu", Cuix());
     }
 
     [Fact]
     public void LorbeZaUnloadRemovesTheMenu()
     {
         Application.Command("LorbeZaUnload");
-        Assert.DoesNotContain("brinerexmenu", Cuix());
+        Assert.DoesNotContain("BrineRexMenu", Cuix());
     }
 
     [Fact]
     public void NothingIsSentOrRemovedWhenTheMenuFileIsMissingAndAWorkspaceIsCurrent()
     {
-        File.Delete(Path.Combine(folder, "brinerexmenu.cuix"));
+        File.Delete(Path.Combine(folder, "BrineRexMenu.cuix"));
         Application.Command("WSCURRENT Drafting");
         Application.Command("LorbeZaLoad");
         Application.Command("LorbeZaUnload");
         Application.Command("QUIT");
         Assert.Equal("Command: _LorbeZaTerm\n", output.ToString());
-        Assert.Contains("brinerexmenu", Cuix());
+        Assert.Contains("BrineRexMenu", Cuix());
     }
 
     [Fact]

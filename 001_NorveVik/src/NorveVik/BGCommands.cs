@@ -82,7 +82,7 @@ namespace QualaTec
             {
                 if (File.Exists(sCui))
                 {
-                    if (sCui.Contains(("brinerexmenu.cui")))
+                    if (sCui.ToLower().Contains(("brinerexmenu.cui")))
                     {
                         if (cs.RemovePartialMenu(sCui, null))
                             cs.Save();

@@ -1,6 +1,6 @@
 /// AutoCAD2014 .NET API サンプル。
 /// ダブルクリックのイベントを変更する。
-/// AutoCAD に複数ある编集モードにおいての数か所のダフルクリックイベントについては考慮していない。
+/// AutoCAD に複数ある編集モードにおいての数か所のダブルクリックイベントについては考慮していない。
 /// 
 using System;
 using Autodesk.AutoCAD.Runtime;
@@ -24,8 +24,8 @@ namespace BgDblClkEdit
             String WSNOW = (String)AcAp.GetSystemVariable("WSCURRENT");
             WSNOW = "AutoCAD クラシック";
             Editor ed = AcAp.DocumentManager.MdiActiveDocument.Editor;
-            string pszMenuName = (String)Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("MENUNAME");
-            Autodesk.AutoCAD.Customization.CustomizationSection theCUIx = new CustomizationSection(pszMenuName);  
+            string pszMenuName = (String)AcAp.GetSystemVariable("MENUNAME");
+            CustomizationSection theCUIx = new CustomizationSection(pszMenuName);  
             DoubleClickAction dblc = null;
             foreach (DoubleClickAction dblca in theCUIx.MenuGroup.DoubleClickActions)
             {
@@ -42,7 +42,7 @@ namespace BgDblClkEdit
                 theCUIx.MenuGroup.DoubleClickActions.Contains(dblc);
                 ed.WriteMessage(dblc.Name + "のﾀﾞﾌﾞﾙｸﾘｯｸｲﾍﾞﾝﾄを変更しました。");
 
-                //ブロックリファレンスのダフルイベントを変更しCUIファイルを保存する。5つあるBLOCKREFのDOUBLECLICKのうち変更できるのはひとつ
+                //ブロックリファレンスのダブルイベントを変更しCUIファイルを保存する。5つあるBLOCKREFのDOUBLECLICKのうち変更できるのはひとつ
                 theCUIx.Save();    //修正したCUIファイルをセーブする。 
 
                 object SAVFILEDIA = AcAp.GetSystemVariable("FILEDIA");

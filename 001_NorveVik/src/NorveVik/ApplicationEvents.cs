@@ -31,8 +31,7 @@ namespace QualaTec
             {
                 if (File.Exists(sCui))
                 {
-                    string s = sCui.ToLower();
-                    if (s.Contains(("brinerexmenu")))
+                    if (sCui.ToLower().Contains("brinerexmenu"))
                     {
                         if (cs.RemovePartialMenu(sCui, null))
                             cs.Save();

@@ -28,8 +28,7 @@ namespace QualaTec
             {
                 if (File.Exists(sCui))
                 {
-                    string s = sCui.ToLower();
-                    if (s.Contains(("brinerexmenu")))
+                    if (sCui.ToLower().Contains("brinerexmenu"))
                     {
                         ResultBuffer rb2 = new ResultBuffer();
                         rb2.Add(new TypedValue((int)5005, "_cuiunload"));
@@ -55,7 +54,7 @@ namespace QualaTec
                 }
             }
 
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("QPMODE", (int)0);    
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("QPMODE", 0);    
 
             m_appWatcher = new ApplicationEvents();
 
@@ -82,7 +81,7 @@ namespace QualaTec
             {
                 if (File.Exists(sCui))
                 {
-                    if (sCui.ToLower().Contains(("brinerexmenu.cui")))
+                    if (sCui.ToLower().Contains("brinerexmenu.cui"))
                     {
                         if (cs.RemovePartialMenu(sCui, null))
                             cs.Save();

@@ -10,6 +10,11 @@ using System.Xml.Linq;
 
 namespace Autodesk.AutoCAD.Runtime
 {
+    public enum LispDataType
+    {
+        Text = 5005
+    }
+
     public class CommandMethodAttribute : Attribute
     {
         public readonly string GlobalName;

@@ -31,8 +31,8 @@ namespace QualaTec
                     if (sCui.ToLower().Contains("brinerexmenu"))
                     {
                         ResultBuffer rb2 = new ResultBuffer();
-                        rb2.Add(new TypedValue((int)5005, "_cuiunload"));
-                        rb2.Add(new TypedValue((int)5005, "BrineRex"));
+                        rb2.Add(new TypedValue((int)LispDataType.Text, "_cuiunload"));
+                        rb2.Add(new TypedValue((int)LispDataType.Text, "BrineRex"));
                         acedCmd(rb2.UnmanagedObject);
                         break;
                     }
@@ -47,8 +47,8 @@ namespace QualaTec
                 WorkspaceCollection wsc = cs.Workspaces;
                 if (wsc.Count >= 1)
                 {
-                    rb.Add(new TypedValue((int)5005, "_wscurrent"));
-                    rb.Add(new TypedValue((int)5005, wsc[0].Name));
+                    rb.Add(new TypedValue((int)LispDataType.Text, "_wscurrent"));
+                    rb.Add(new TypedValue((int)LispDataType.Text, wsc[0].Name));
 
                     acedCmd(rb.UnmanagedObject);
                 }
@@ -59,7 +59,7 @@ namespace QualaTec
             m_appWatcher = new ApplicationEvents();
 
             rb = new ResultBuffer();
-            rb.Add(new TypedValue((int)5005, "_LorbeZaTerm"));
+            rb.Add(new TypedValue((int)LispDataType.Text, "_LorbeZaTerm"));
             acedCmd(rb.UnmanagedObject);
         }
 
